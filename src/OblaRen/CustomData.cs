@@ -1,6 +1,5 @@
 using Mafi;
 using Mafi.Base;
-using Mafi.Base.Prototypes.Machines;
 using Mafi.Core.Buildings.VehicleDepots;
 using Mafi.Core.Entities.Dynamic;
 using Mafi.Core.Mods;

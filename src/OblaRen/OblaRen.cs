@@ -1,7 +1,6 @@
 using Mafi;
 using Mafi.Base.Prototypes.Vehicles;
 using Mafi.Collections;
-using Mafi.Core.Game;
 using Mafi.Core.Mods;
 using Mafi.Core.Prototypes;
 using System;

@@ -11,6 +11,7 @@ using Mafi.Core.Roads;
 using Mafi.Core.Vehicles;
 using Mafi.Core.Vehicles.Trucks;
 using Mafi.Localization;
+using Base = Mafi.Base;
 
 namespace OblaRen
 {  

@@ -86,7 +86,7 @@ internal class CustomData : IModData
             orig.Graphics,
             orig.NextTier,
             1,
-            maxMiningOceanDepth: orig.MaxMiningOceanDepth
+            maxDiggingOceanDepth: orig.MaxMiningOceanDepth
         );
 
         // The proto must be in the database before the depots reference it as a buildable entity.

@@ -1,6 +1,4 @@
 using Mafi;
-using Mafi.Base.Prototypes.BuildingVariants;
-using Mafi.Base.Prototypes.Tutorial;
 using Mafi.Core;
 using Mafi.Core.Entities.Dynamic;
 using Mafi.Core.Prototypes;

@@ -82,7 +82,7 @@ internal class CustomExcavatorT2Hydrogen : IModData
                     p.Graphics,
                     p.NextTier, // <-- 传递下一个挖掘机的配方
                     1,
-                    maxMiningOceanDepth: p.MaxMiningOceanDepth
+                    maxDiggingOceanDepth: p.MaxMiningOceanDepth
                 );
 
         // Must come before the depot registrations, which refer to this proto.

@@ -81,7 +81,7 @@ internal class CustomExcavatorT2NaturalGas : IModData
                     p.Graphics,
                     p.NextTier, // <-- 传递下一个挖掘机的配方
                     1,
-                    maxMiningOceanDepth: p.MaxMiningOceanDepth
+                    maxDiggingOceanDepth: p.MaxMiningOceanDepth
                 );
 
         // Registration must precede the depot additions below.
