@@ -59,6 +59,9 @@ public sealed class OblaRen : IMod, IDisposable
         registrator.RegisterData<CustomExcavatorT2Hydrogen>();
         registrator.RegisterData<CustomExcavatorT1Hydrogen>();
         registrator.RegisterData<CustomExcavatorT1AmphibiousDiesel>();
+        registrator.RegisterData<CustomExcavatorT1AmphibiousNaturalGas>();
+        registrator.RegisterData<CustomExcavatorT1Synfuel>();
+        registrator.RegisterData<Prototypes.Vehicles.CustomLargeDieselTruck>();
     }
 
     public void EarlyInit(DependencyResolver resolver)
