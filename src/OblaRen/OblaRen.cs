@@ -37,6 +37,8 @@ public sealed class OblaRen : IMod, IDisposable
     public OblaRen(ModManifest manifest)
     {
         Manifest = manifest;
+        // Before any vehicle is registered, so their names follow the game's language.
+        ModTranslation.Initialize(manifest.RootDirectoryPath);
         // Needs the manifest assigned first since the config is built from this instance.
         JsonConfig = new ModJsonConfig(this);
     }
