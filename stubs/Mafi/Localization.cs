@@ -34,8 +34,6 @@ public readonly struct LocStrFormatted {
     public LocStrFormatted(string value) {
         Value = value;
     }
-
-    public override string ToString() => Value;
 }
 
 public static class Loc {

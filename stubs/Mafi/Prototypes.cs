@@ -32,8 +32,6 @@ namespace Mafi.Core.Prototypes {
         }
 
         public static Str CreateStrFromLocalized(ID id, LocStr name, LocStr descShort) => new Str(name, descShort);
-
-        public override string ToString() => Id.ToString();
     }
 
     public sealed class ProtosDb {
