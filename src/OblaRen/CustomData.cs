@@ -104,7 +104,7 @@ namespace OblaRen
             excavatorT2Base.Graphics,
             // Mostly static: Upgrade defines what next researched vehicle can swap this one.
             excavatorT2Base.NextTier,
-            1,
+            excavatorT2Base.Tier,
             // Mostly static: maximum ocean depth for mining, taken from the base vehicle.
             excavatorT2Base.MaxMiningOceanDepth);
 

@@ -76,7 +76,7 @@ internal class CustomExcavatorT2NaturalGas : IModData {
                 truck.Id != Ids.Vehicles.TruckT3LooseH,
             graphics: baseT2Exc.Graphics,
             nextTier: baseT2Exc.NextTier,
-            tier: 1,
+            tier: baseT2Exc.Tier,
             maxDiggingOceanDepth: baseT2Exc.MaxMiningOceanDepth
         );
 

@@ -110,7 +110,13 @@ internal static class ModTranslation {
     }
 
     private static string Unescape(string s) {
-        return s.Replace("\\\"", "\"").Replace("\\\\", "\\").Replace("\\n", "\n").Replace("\\t", "\t");
+        // One pass, so the backslash that an escaped backslash leaves does not start another escape.
+        return Regex.Replace(s, @"\\(u[0-9a-fA-F]{4}|[""\\nt])", m => m.Groups[1].Value switch {
+            "n" => "\n",
+            "t" => "\t",
+            { Length: 5 } hex => ((char)Convert.ToInt32(hex.Substring(1), 16)).ToString(),
+            var escaped => escaped,
+        });
     }
 
     private static void AddRange(this Dictionary<string, string> dict, Dictionary<string, string> other) {

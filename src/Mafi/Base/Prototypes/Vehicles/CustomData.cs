@@ -85,7 +85,7 @@ internal class CustomData : IModData
             }),
             orig.Graphics,
             orig.NextTier,
-            1,
+            orig.Tier,
             maxDiggingOceanDepth: orig.MaxMiningOceanDepth
         );
 

@@ -81,7 +81,7 @@ internal class CustomExcavatorT2Hydrogen : IModData
                     },
                     p.Graphics,
                     p.NextTier, // <-- 传递下一个挖掘机的配方
-                    1,
+                    p.Tier,
                     maxDiggingOceanDepth: p.MaxMiningOceanDepth
                 );
 

@@ -80,7 +80,7 @@ internal class CustomExcavatorT2NaturalGas : IModData
                     },
                     p.Graphics,
                     p.NextTier, // <-- 传递下一个挖掘机的配方
-                    1,
+                    p.Tier,
                     maxDiggingOceanDepth: p.MaxMiningOceanDepth
                 );
 
