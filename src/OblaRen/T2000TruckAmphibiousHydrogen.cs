@@ -85,7 +85,7 @@ internal class T2000TruckAmphibiousHydrogen : IModData
             .SetDrivingData(new DrivingData(0.6.Tiles(), 0.5.Tiles(), 50.Percent(), 0.025.Tiles(), 0.05.Tiles(), 8.Degrees(), 1.Degrees(), 2.5.ToFix32(), Mafi.RelTile1f.Zero, Mafi.RelTile1f.Zero, default(Fix32), default(Mafi.RelTile1f)))
             .SetPathFindingParams(new VehiclePathFindingParams(5.Tiles(), SteepnessPathability.Pathable40, HeightClearancePathability.Pathable40, 100.Percent(), Mafi.Core.Roads.RoadLaneType.HighSpeed, 1.8.MetersThick()))
             .SetDisruptionByDistance(0, 0, 32)
-            .SetTerrainContactPointsOffsets(new RelTile2f(1.75.ToFix32(), (Fix32)2), new RelTile2f(1.75.ToFix32(), (Fix32)2))
+            .SetTerrainContactPointsOffsets(new RelTile2f(1.75.ToFix32(), 2), new RelTile2f(1.75.ToFix32(), 2))
             .SetDumpedThicknessByDistanceMeters(1.5f, 1.2f, 0.6f, 0.4f)
             .SetTracksParameters("TrackLeft", "TrackRight", 5.6.Meters(), 6.5.Meters())
             .SetFuelTank(fuelTank)

@@ -33,11 +33,11 @@ namespace OblaRen
             // The truck must be built and added before it can be offered by the depots below.
             TruckProto truck = CreateT2LookalikeT3Truck(builder, registrator);
             // Add to all depots
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepot).AddBuildableEntity((DynamicGroundEntityProto) truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepot).AddBuildableEntity(truck);
             // The same proto instance is registered in all three depot tiers. GetOrThrow throws if
             // a depot ID is absent, which stops the whole registration.
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepotT2).AddBuildableEntity((DynamicGroundEntityProto) truck);
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepotT3).AddBuildableEntity((DynamicGroundEntityProto) truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepotT2).AddBuildableEntity(truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepotT3).AddBuildableEntity(truck);
         }
 
         public T2LookalikeT3Truck() 
@@ -53,20 +53,20 @@ namespace OblaRen
 
         private Func<FuelTankProtoBuilder, FuelTankProto> CreateFuelTank(DynamicEntityProto.ID vehicleId, Duration reserve, ProductProto.ID fuelProductId, Quantity tankSize, Duration baseDuration)
         {
-            return (Func<FuelTankProtoBuilder, FuelTankProto>)(tb =>
+            return tb =>
             {
-                FuelTankProtoBuilder.State state = tb.Start((Proto.ID) vehicleId).SetReserve(reserve).SetProduct((Proto.ID) fuelProductId, tankSize, baseDuration);
+                FuelTankProtoBuilder.State state = tb.Start(vehicleId).SetReserve(reserve).SetProduct(fuelProductId, tankSize, baseDuration);
                 // Only diesel gets a waste product. Any other fuel passed here builds a tank with
                 // no emission.
                 if (fuelProductId == Base.Ids.Products.Diesel)
                 {
                     // At a 0% ratio the waste product is registered but no polluted air is
                     // produced.
-                    state.SetWasteProduct((Proto.ID) Base.Ids.Products.PollutedAir, DIESEL_POLLUTION_RATIO);
+                    state.SetWasteProduct(Base.Ids.Products.PollutedAir, DIESEL_POLLUTION_RATIO);
                 }
 
                 return state.BuildTank();
-            });
+            };
         }
 
 
@@ -76,7 +76,7 @@ namespace OblaRen
             VehicleGroupProto TrucksT2 = registrator.PrototypesDb.GetOrThrow<VehicleGroupProto>(Base.Ids.VehicleGroups.TrucksT2);
             // Uses a 50-unit diesel tank, a 2-minute reserve and a base duration of 16000 seconds.
             // All three come from the constants above.
-            Func<FuelTankProtoBuilder, FuelTankProto> fuelTankFunc = CreateFuelTank(vehicleId, 2.Minutes(), Base.Ids.Products.Diesel, new Quantity(T3_FUEL_TANK), T3_DURATION.Seconds());            Option<VehicleExhaustParticlesSpec> vehicleExhaustParticlesSpec1 = (Option<VehicleExhaustParticlesSpec>) new VehicleExhaustParticlesSpec(new string[2]
+            Func<FuelTankProtoBuilder, FuelTankProto> fuelTankFunc = CreateFuelTank(vehicleId, 2.Minutes(), Base.Ids.Products.Diesel, new Quantity(T3_FUEL_TANK), T3_DURATION.Seconds());            Option<VehicleExhaustParticlesSpec> vehicleExhaustParticlesSpec1 = new VehicleExhaustParticlesSpec(new string[2]
             {
                 "Exhaust_left",
                 "Exhaust_right"
@@ -107,7 +107,7 @@ namespace OblaRen
                 "wheel_back1_right",
                 "wheel_back2_left",
                 "wheel_back2_right"
-            }).SetFuelTank(fuelTankFunc).AddDustSource(new DynamicEntityDustParticlesSpec("Assets/Base/Vehicles/Dust/VehicleDustParticleSystem.prefab", 1.8f, new RelTile3f(0, 0, 0), 50f, 0.3.Tiles(), 0)).AddExhaustSources(vehicleExhaustParticlesSpec1).SetEngineSound("Assets/Base/Vehicles/ModularTruck/Audio/Engine.prefab").AddAttachment(new TankAttachmentProto(new Proto.ID(vehicleId.ToString() + "_Tank"), (Predicate<ProductProto>)(p => p is FluidProductProto), new TankAttachmentProto.Gfx("Assets/Base/Vehicles/ModularTruck/T2-tank.prefab", "icons", "T2-tank", ColorRgba.Gray, ColorRgba.DarkGray, (string)null, (Func<ProductProto, ColorRgba>)null), false)).AddAttachment((AttachmentProto)new FlatBedAttachmentProto(new Proto.ID(vehicleId.ToString() + "_FlatBed"), (Predicate<ProductProto>)(p => p is CountableProductProto), new FlatBedAttachmentProto.Gfx(FlatBedAttachmentProto.Gfx.ProductOffsetsTruckT2(), "Assets/Base/Vehicles/ModularTruck/Truck_Flat.prefab", "", (string) null, (Func<ProductProto, ColorRgba>) null), true)).AddAttachment((AttachmentProto)new DumpAttachmentProto(new Proto.ID(vehicleId.ToString() + "_Dump"), new DumpAttachmentProto.Gfx("Assets/Base/Vehicles/ModularTruck/Truck_Dump.prefab", "Object010/PileSmooth", "Object010/PileRough", Mafi.Core.Factory.LoosePileTextureParams.Default, new Vector3f(2.6.ToFix32(), 0.2.ToFix32(), Fix32.Zero), new Vector3f(2.6.ToFix32(), 1.9.ToFix32(), Fix32.Zero)))).BuildAndAdd();
+            }).SetFuelTank(fuelTankFunc).AddDustSource(new DynamicEntityDustParticlesSpec("Assets/Base/Vehicles/Dust/VehicleDustParticleSystem.prefab", 1.8f, new RelTile3f(0, 0, 0), 50f, 0.3.Tiles(), 0)).AddExhaustSources(vehicleExhaustParticlesSpec1).SetEngineSound("Assets/Base/Vehicles/ModularTruck/Audio/Engine.prefab").AddAttachment(new TankAttachmentProto(new Proto.ID(vehicleId.ToString() + "_Tank"), p => p is FluidProductProto, new TankAttachmentProto.Gfx("Assets/Base/Vehicles/ModularTruck/T2-tank.prefab", "icons", "T2-tank", ColorRgba.Gray, ColorRgba.DarkGray, null, null), false)).AddAttachment(new FlatBedAttachmentProto(new Proto.ID(vehicleId.ToString() + "_FlatBed"), p => p is CountableProductProto, new FlatBedAttachmentProto.Gfx(FlatBedAttachmentProto.Gfx.ProductOffsetsTruckT2(), "Assets/Base/Vehicles/ModularTruck/Truck_Flat.prefab", "", null, null), true)).AddAttachment(new DumpAttachmentProto(new Proto.ID(vehicleId.ToString() + "_Dump"), new DumpAttachmentProto.Gfx("Assets/Base/Vehicles/ModularTruck/Truck_Dump.prefab", "Object010/PileSmooth", "Object010/PileRough", Mafi.Core.Factory.LoosePileTextureParams.Default, new Vector3f(2.6.ToFix32(), 0.2.ToFix32(), Fix32.Zero), new Vector3f(2.6.ToFix32(), 1.9.ToFix32(), Fix32.Zero)))).BuildAndAdd();
         }
     }
 }

@@ -30,11 +30,11 @@ namespace OblaRen
             TruckProtoBuilder builder = registrator.TruckProtoBuilder;
             TruckProto truck = CreateAmphibiousTruck(builder, registrator);
             // Add to all depots
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepot).AddBuildableEntity((DynamicGroundEntityProto) truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepot).AddBuildableEntity(truck);
             // The same proto is offered by all three depot tiers. A missing depot ID throws and
             // aborts registration.
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepotT2).AddBuildableEntity((DynamicGroundEntityProto) truck);
-            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>((Proto.ID) Base.Ids.Buildings.VehiclesDepotT3).AddBuildableEntity((DynamicGroundEntityProto) truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepotT2).AddBuildableEntity(truck);
+            registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Base.Ids.Buildings.VehiclesDepotT3).AddBuildableEntity(truck);
         }
 
         public T2lr() 
@@ -50,7 +50,7 @@ namespace OblaRen
         private Func<FuelTankProtoBuilder, FuelTankProto> CreateFuelTank(DynamicEntityProto.ID vehicleId, Duration reserve, ProductProto.ID fuelProductId, Quantity tankSize, Duration baseDuration)
         {
             // No waste product is set here, so fuel gas use emits nothing through the tank.
-            return (Func<FuelTankProtoBuilder, FuelTankProto>)(tb => tb.Start((Proto.ID) vehicleId).SetReserve(reserve).SetProduct((Proto.ID) fuelProductId, tankSize, baseDuration).BuildTank());
+            return tb => tb.Start(vehicleId).SetReserve(reserve).SetProduct(fuelProductId, tankSize, baseDuration).BuildTank();
         }
 
         private TruckProto CreateAmphibiousTruck(TruckProtoBuilder builder, ProtoRegistrator registrator)
@@ -58,7 +58,7 @@ namespace OblaRen
             DynamicEntityProto.ID vehicleId = new DynamicEntityProto.ID("T2lr");
             VehicleGroupProto amphibious = registrator.PrototypesDb.GetOrThrow<VehicleGroupProto>(Base.Ids.VehicleGroups.TrucksAmphibious);
             // Uses a 36-unit fuel gas tank with a 3-minute reserve and a 20-minute base duration.
-            Func<FuelTankProtoBuilder, FuelTankProto> fuelTankFunc = CreateFuelTank(vehicleId, 3.Minutes(), Base.Ids.Products.FuelGas, new Quantity(AMPHIBIOUS_FUEL_TANK), 20.Minutes());            Option<VehicleExhaustParticlesSpec> vehicleExhaustParticlesSpec1 = (Option<VehicleExhaustParticlesSpec>) new VehicleExhaustParticlesSpec(new string[1]
+            Func<FuelTankProtoBuilder, FuelTankProto> fuelTankFunc = CreateFuelTank(vehicleId, 3.Minutes(), Base.Ids.Products.FuelGas, new Quantity(AMPHIBIOUS_FUEL_TANK), 20.Minutes());            Option<VehicleExhaustParticlesSpec> vehicleExhaustParticlesSpec1 = new VehicleExhaustParticlesSpec(new string[1]
             {
                 "Exhaust"
             }, 16f, 42f, 120f, 3f, 5f);
@@ -72,13 +72,13 @@ namespace OblaRen
                 0,
                 0,
                 32
-            }).SetTerrainContactPointsOffsets(new RelTile2f(1.75.ToFix32(), (Fix32) 2), new RelTile2f(1.75.ToFix32(), (Fix32) 2)).SetDumpedThicknessByDistanceMeters(new float[4]
+            }).SetTerrainContactPointsOffsets(new RelTile2f(1.75.ToFix32(), 2), new RelTile2f(1.75.ToFix32(), 2)).SetDumpedThicknessByDistanceMeters(new float[4]
             {
                 1.5f,
                 1.2f,
                 0.6f,
                 0.4f
-            }).SetTracksParameters("TrackLeft", "TrackRight", 5.6.Meters(), 6.5.Meters()).SetFuelTank(fuelTankFunc).AddDustSource(new DynamicEntityDustParticlesSpec("Assets/Base/Vehicles/Dust/VehicleDustParticleSystem.prefab", 1.5f, new RelTile3f(0, 0, 0), 50f, 0.3.Tiles(), 0)).AddExhaustSources(vehicleExhaustParticlesSpec1).SetEngineSound("Assets/Base/Vehicles/ModularTruck/Audio/Engine.prefab").AddAttachment(new TankAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentTank"), (Predicate<ProductProto>)(p => p is FluidProductProto), new TankAttachmentProto.Gfx("Assets/Base/Vehicles/TruckAmp/TruckTank.prefab", "icons", "tank", new ColorRgba(0.2f, 0.2f, 0.2f, 1f), new ColorRgba(0.1f, 0.1f, 0.1f, 1f), (string)null, (Func<ProductProto, ColorRgba>)null), false)).AddAttachment((AttachmentProto)new FlatBedAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentFlatBed"), (Predicate<ProductProto>)(p => p is CountableProductProto), new FlatBedAttachmentProto.Gfx(FlatBedAttachmentProto.Gfx.ProductOffsetsTruckAmp(), "Assets/Base/Vehicles/TruckAmp/TruckUnit.prefab", "shelf", (string) null, (Func<ProductProto, ColorRgba>) null), true)).AddAttachment((AttachmentProto)new DumpAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentDump"), new DumpAttachmentProto.Gfx("Assets/Base/Vehicles/TruckAmp/TruckDump.prefab", "loose/TruckLoosePile", "loose/TruckLoosePile", Mafi.Core.Factory.LoosePileTextureParams.Default, "Main"))).BuildAndAdd();
+            }).SetTracksParameters("TrackLeft", "TrackRight", 5.6.Meters(), 6.5.Meters()).SetFuelTank(fuelTankFunc).AddDustSource(new DynamicEntityDustParticlesSpec("Assets/Base/Vehicles/Dust/VehicleDustParticleSystem.prefab", 1.5f, new RelTile3f(0, 0, 0), 50f, 0.3.Tiles(), 0)).AddExhaustSources(vehicleExhaustParticlesSpec1).SetEngineSound("Assets/Base/Vehicles/ModularTruck/Audio/Engine.prefab").AddAttachment(new TankAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentTank"), p => p is FluidProductProto, new TankAttachmentProto.Gfx("Assets/Base/Vehicles/TruckAmp/TruckTank.prefab", "icons", "tank", new ColorRgba(0.2f, 0.2f, 0.2f, 1f), new ColorRgba(0.1f, 0.1f, 0.1f, 1f), null, null), false)).AddAttachment(new FlatBedAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentFlatBed"), p => p is CountableProductProto, new FlatBedAttachmentProto.Gfx(FlatBedAttachmentProto.Gfx.ProductOffsetsTruckAmp(), "Assets/Base/Vehicles/TruckAmp/TruckUnit.prefab", "shelf", null, null), true)).AddAttachment(new DumpAttachmentProto(new Proto.ID(vehicleId.ToString() + "_AttachmentDump"), new DumpAttachmentProto.Gfx("Assets/Base/Vehicles/TruckAmp/TruckDump.prefab", "loose/TruckLoosePile", "loose/TruckLoosePile", Mafi.Core.Factory.LoosePileTextureParams.Default, "Main"))).BuildAndAdd();
         }
     }
 }

@@ -59,9 +59,9 @@ internal class CustomExcavatorT1AmphibiousDiesel : IModData
         ExcavatorProto newProto = new ExcavatorProto(
             newProtoId,  // prototypeId
             p.Strings,  // prototypeStrings
-            ((DynamicGroundEntityProto) p).EntitySize,  // entitySize (requires DynamicGroundEntityProto)
+            p.EntitySize,  // entitySize
             Costs.Vehicles.ExcavatorT1.MapToEntityCosts(registrator),  // costs
-            ((DrivingEntityProto) p).DrivingData,  // drivingData
+            p.DrivingData,  // drivingData
             p.RotatingCabinDriverProto,  // rotatingCabinDriver
             DIG_CAPACITY.Quantity(),  // overrideDigCapacity: 800
             p.MinMiningDistance,  // minDistanceForMining
@@ -70,8 +70,8 @@ internal class CustomExcavatorT1AmphibiousDiesel : IModData
             p.MineAnimations,  // mineAnimations
             p.DumpAnimations,  // dumpAnimations
             fuelTankProto.SomeOption<FuelTankProto>(),
-            ((DrivingEntityProto) p).PathFindingParams,  // pathFindingParams
-            ((DynamicGroundEntityProto) p).DisruptionByDistance,  // disruptionByDistance
+            p.PathFindingParams,  // pathFindingParams
+            p.DisruptionByDistance,  // disruptionByDistance
             enableDuration,
             truckPredicate,
             p.Graphics,  // graphics

@@ -6,12 +6,8 @@ using Mafi.Core.PathFinding;
 using Mafi.Core.Products;
 using Mafi.Core.Buildings.VehicleDepots;
 using Mafi.Localization;
-using Mafi.Core;
-using Mafi.Core.Entities.Dynamic;
 using Mafi.Core.Mods;
 using Mafi.Core.Vehicles.Excavators;
-using Mafi.Core.Entities.Dynamic;
-using Mafi.Core.Mods;
 using Mafi.Core.Vehicles.Trucks;
 namespace Mafi.Base.Prototypes.Vehicles;
 
@@ -38,7 +34,7 @@ internal class CustomExcavatorT1Hydrogen : IModData
 		// consumption, with a five-minute reserve; no waste product is emitted.
 		FuelTankProto fuelTankProto = new Mafi.Core.Entities.Dynamic.FuelTankProtoBuilder(registrator.PrototypesDb).Start(id2).SetReserve(5.Minutes())
 			.SetProduct(Ids.Products.Hydrogen, new Quantity(TANK_CAPACITY), FUEL_DURATION.Seconds())
-			.SetWasteProduct((ProductProto)null, 0.Percent())
+			.SetWasteProduct(null, 0.Percent())
 			.BuildTank();
 		// With proto costs disabled the build takes one tick instead of 100 seconds.
 		Duration duration = (registrator.DisableAllProtoCosts ? Duration.OneTick : 100.Seconds());

@@ -48,7 +48,7 @@ internal class CustomExcavatorT2Hydrogen : IModData
             .Start(tankId)
             .SetReserve(5.Minutes())
             .SetProduct(Ids.Products.Hydrogen, TANK_CAPACITY.Quantity(), FUEL_DURATION_SECONDS.Seconds())
-            .SetWasteProduct((ProductProto)null, Percent.Zero)
+            .SetWasteProduct(null, Percent.Zero)
             .BuildTank();
 
         // With proto costs disabled, enabling takes one tick instead of 100 seconds.
