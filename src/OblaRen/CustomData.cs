@@ -113,13 +113,13 @@ namespace OblaRen
 
             // The excavator is added to all three depot tiers, so it can be built from the first
             // depot onward; a depot left out of this list will not offer it.
-            var ind = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot);
-            var ind2 = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepotT2);
-            var ind3 = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepotT3);
+            var t1Depot = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot);
+            var t2Depot = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepotT2);
+            var t3Depot = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepotT3);
 
-            ind.AddBuildableEntity(excavatorT2Custom600);
-            ind2.AddBuildableEntity(excavatorT2Custom600);
-            ind3.AddBuildableEntity(excavatorT2Custom600);
+            t1Depot.AddBuildableEntity(excavatorT2Custom600);
+            t2Depot.AddBuildableEntity(excavatorT2Custom600);
+            t3Depot.AddBuildableEntity(excavatorT2Custom600);
         }
     }
 }

@@ -44,11 +44,10 @@ internal class CustomExcavatorT1AmphibiousNaturalGas : IModData {
 
         // With proto costs disabled the refuel cooldown drops to one tick; otherwise it is 100
         // seconds.
-        var excCost = registrator.DisableAllProtoCosts ? Duration.OneTick : 100.Seconds();
-        var eId = protoId;
+        var refuelCooldown = registrator.DisableAllProtoCosts ? Duration.OneTick : 100.Seconds();
 
         var newExc = new ExcavatorProto(
-            eId,
+            protoId,
             Proto.CreateStrFromLocalized(protoId,
                 Loc.Str("CustomExcavator_T1_Amphibious_NaturalGas_800Capacity__name",
                     ModTranslation.Get("Amphibious Natural Gas Excavator"), "vehicle name"),
@@ -67,7 +66,7 @@ internal class CustomExcavatorT1AmphibiousNaturalGas : IModData {
             fuelTank:               Option.Some(fuelTank),
             pathFindingParams:      baseExc.PathFindingParams,
             disruptionByDistance:   baseExc.DisruptionByDistance,
-            fuelRefuelCooldown:     excCost,
+            fuelRefuelCooldown:     refuelCooldown,
             mainTransport:          IsCompatibleTruck,
             graphics:               baseExc.Graphics,
             nextTier:               Option<DrivingEntityProto>.None,

@@ -69,8 +69,7 @@ namespace OblaRen
                     state.SetWasteProduct(Ids.Products.PollutedAir, DIESEL_POLLUTION_RATIO);
                 }
 
-                Mafi.Core.Entities.Dynamic.FuelTankProto myDieselTank = state.BuildTank();
-                return myDieselTank;
+                return state.BuildTank();
             };
         }
 

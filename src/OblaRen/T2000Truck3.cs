@@ -44,10 +44,10 @@ sealed class T2000Truck3 : IModData
         TruckProto customTruck = this.CreateT2LookalikeT3Truck(builder, registrator);
         
         // 将新矿车添加到所有相关车辆车间
-        VehicleDepotBaseProto vehiclesDepotProto1 = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot);
+        VehicleDepotBaseProto vehiclesDepotProto = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot);
         // GetOrThrow aborts registration if a depot id is absent; each depot gets the same
         // prototype instance.
-        vehiclesDepotProto1.AddBuildableEntity(customTruck);
+        vehiclesDepotProto.AddBuildableEntity(customTruck);
         
         VehicleDepotBaseProto vehiclesDepotT2Proto = registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepotT2);
         vehiclesDepotT2Proto.AddBuildableEntity(customTruck);
@@ -101,12 +101,11 @@ sealed class T2000Truck3 : IModData
         // Two-minute reserve, fuel gas, 50-unit tank lasting 16000 seconds.
         Func<FuelTankProtoBuilder, FuelTankProto> fuelTank = CreateFuelTank(truckId, 2.Minutes(), Ids.Products.FuelGas, new Quantity(T3_FUEL_TANK), T3_DURATION.Seconds());
 
-        // Exhaust emitted from the two named submodels of the prefab; the name "empty" does not
-        // mean no exhaust.
-        Option<VehicleExhaustParticlesSpec> empty = new VehicleExhaustParticlesSpec(new string[] { "Exhaust_left", "Exhaust_right" }, 12f, 32f, 100f, 3f, 5f);
+        // Exhaust emitted from the two named submodels of the prefab.
+        Option<VehicleExhaustParticlesSpec> vehicleExhaustParticlesSpec = new VehicleExhaustParticlesSpec(new string[] { "Exhaust_left", "Exhaust_right" }, 12f, 32f, 100f, 3f, 5f);
 
         // Display name is passed as a fixed string, not a localization key.
-        TruckProto customTruck = builder.Start("超级运载矿车", truckId)
+        return builder.Start("超级运载矿车", truckId)
             .SetVehicleGroup(vehicleGroup) // 使用T2大卡车车队，以便于分配司机
             .Description(LocalizationManager.CreateAlreadyLocalizedStr($"{truckId.ToString()}_formatted", truckDesc.Format(T3_CAPACITY.ToString(), "2").Value))
             .SetCosts(Costs.Vehicles.TruckT1) // 从指定预设继承制造成本
@@ -163,7 +162,7 @@ sealed class T2000Truck3 : IModData
                 0.3.Tiles(), 
                 0.0f
             ))
-            .AddExhaustSources(empty) // 继承预设
+            .AddExhaustSources(vehicleExhaustParticlesSpec) // 继承预设
             .SetEngineSound("Assets/Base/Vehicles/ModularTruck/Audio/Engine.prefab") // 继承预设
             .AddAttachment(new TankAttachmentProto(
                     new Proto.ID(truckId.ToString() + "_Tank"),
@@ -197,9 +196,6 @@ sealed class T2000Truck3 : IModData
                     )
             ))
             .BuildAndAdd();
-
-        // Already registered; returned so depots can reference it.
-        return customTruck;
     }
     
     /// <summary>

@@ -29,20 +29,20 @@ internal class CustomExcavatorT1Hydrogen : IModData
 	{
 		ExcavatorProto proto = registrator.PrototypesDb.GetOrThrow<ExcavatorProto>(Ids.Vehicles.ExcavatorT1);
 		ExcavatorProto.ID id = new ExcavatorProto.ID(EXCAVATOR_BASE_ID);
-		DynamicEntityProto.ID id2 = new DynamicEntityProto.ID("CustomExcavator_T1_Hydrogen_600Capacity_FuelTank");
+		DynamicEntityProto.ID tankId = new DynamicEntityProto.ID("CustomExcavator_T1_Hydrogen_600Capacity_FuelTank");
 		// A full tank of 200 hydrogen lasts 7200 seconds (two hours) at the tank's base
 		// consumption, with a five-minute reserve; no waste product is emitted.
-		FuelTankProto fuelTankProto = new Mafi.Core.Entities.Dynamic.FuelTankProtoBuilder(registrator.PrototypesDb).Start(id2).SetReserve(5.Minutes())
+		FuelTankProto fuelTankProto = new Mafi.Core.Entities.Dynamic.FuelTankProtoBuilder(registrator.PrototypesDb).Start(tankId).SetReserve(5.Minutes())
 			.SetProduct(Ids.Products.Hydrogen, new Quantity(TANK_CAPACITY), FUEL_DURATION.Seconds())
 			.SetWasteProduct(null, 0.Percent())
 			.BuildTank();
 		// With proto costs disabled the build takes one tick instead of 100 seconds.
 		Duration duration = (registrator.DisableAllProtoCosts ? Duration.OneTick : 100.Seconds());
 		// Loads only onto trucks with no product type yet or one whose type is loose product.
-		ExcavatorProto val = new ExcavatorProto(id, proto.Strings, proto.EntitySize, Costs.Vehicles.ExcavatorT1.MapToEntityCosts(registrator), proto.DrivingData, proto.RotatingCabinDriverProto, new Quantity(DIG_CAPACITY), proto.MinMiningDistance, proto.MaxMiningDistance, proto.MinedThicknessByDistance, proto.MineAnimations, proto.DumpAnimations, fuelTankProto, proto.PathFindingParams, proto.DisruptionByDistance, duration, (TruckProto t) => !t.ProductType.HasValue || t.ProductType.Value == LooseProductProto.ProductType, proto.Graphics, Option<DrivingEntityProto>.None, 1, proto.MaxMiningOceanDepth);
-		registrator.PrototypesDb.Add(val);
+		ExcavatorProto newProto = new ExcavatorProto(id, proto.Strings, proto.EntitySize, Costs.Vehicles.ExcavatorT1.MapToEntityCosts(registrator), proto.DrivingData, proto.RotatingCabinDriverProto, new Quantity(DIG_CAPACITY), proto.MinMiningDistance, proto.MaxMiningDistance, proto.MinedThicknessByDistance, proto.MineAnimations, proto.DumpAnimations, fuelTankProto, proto.PathFindingParams, proto.DisruptionByDistance, duration, (TruckProto t) => !t.ProductType.HasValue || t.ProductType.Value == LooseProductProto.ProductType, proto.Graphics, Option<DrivingEntityProto>.None, 1, proto.MaxMiningOceanDepth);
+		registrator.PrototypesDb.Add(newProto);
 		// Registered only at the base VehiclesDepot, after the proto itself is added to the
 		// database.
-		registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot).AddBuildableEntity(val);
+		registrator.PrototypesDb.GetOrThrow<VehicleDepotProto>(Ids.Buildings.VehiclesDepot).AddBuildableEntity(newProto);
 	}
 }
