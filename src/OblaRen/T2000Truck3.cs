@@ -25,8 +25,7 @@ sealed class T2000Truck3 : IModData
     /// </summary>
     private const int T3_CAPACITY = 2000; // 从指定预设继承容量
     /// <summary>
-    /// Fuel tank size; the same number is reused as the driving-data percentage below, so changing
-    /// one silently changes the other.
+    /// Fuel tank size.
     /// </summary>
     private const int T3_FUEL_TANK = 50; // 从指定预设继承燃料箱容量
     /// <summary>
@@ -120,7 +119,7 @@ sealed class T2000Truck3 : IModData
             .SetDrivingData(new DrivingData( // 从指定预设继承驾驶参数
                 0.7.Tiles(),
                 0.5.Tiles(),
-                T3_FUEL_TANK.Percent(),
+                50.Percent(),
                 0.018.Tiles(),
                 0.06.Tiles(), 
                 60.Degrees(), 

@@ -24,15 +24,8 @@ internal class T2000TruckAmphibiousHydrogen : IModData
     /// </summary>
     private static readonly Fix32 DURATION_SCALE_T2 = Fix32.Half;
 
-    /// <summary>
-    /// Not read below; the builder call passes the literal 2000, so changing this alone changes
-    /// nothing.
-    /// </summary>
     private const int AMPHIBIOUS_CAPACITY = 2000;
 
-    /// <summary>
-    /// Not read below; the tank size is the literal 80 in CreateAmphibiousTruck.
-    /// </summary>
     private const int AMPHIBIOUS_FUEL_TANK = 80;
 
     private LocStr ampDesc;
@@ -68,14 +61,14 @@ internal class T2000TruckAmphibiousHydrogen : IModData
         var id = new DynamicEntityProto.ID("T2000TruckAmphibiousHydrogen");
         var group = registrator.PrototypesDb.GetOrThrow<VehicleGroupProto>(Mafi.Base.Ids.VehicleGroups.TrucksAmphibious);
         // Holds 80 units of hydrogen for a base 120 minutes, with a 3 minute reserve.
-        var fuelTank = CreateFuelTank(id, 3.Minutes(), Mafi.Base.Ids.Products.Hydrogen, new Quantity(80), 120.Minutes());
+        var fuelTank = CreateFuelTank(id, 3.Minutes(), Mafi.Base.Ids.Products.Hydrogen, new Quantity(AMPHIBIOUS_FUEL_TANK), 120.Minutes());
         // The description comes from the constructor, so ampDesc must be set before RegisterData
         // runs.
         return builder.Start("氢气两栖超级运载矿车", id).SetVehicleGroup(group)
             .Description(ampDesc)
             .SetCosts(Mafi.Base.Costs.Vehicles.TruckAmphibious)
             .SetDurationToBuild(120.Seconds())
-            .SetCapacity(2000)
+            .SetCapacity(AMPHIBIOUS_CAPACITY)
             .SetTransferDurationScale(DURATION_SCALE_T2)
             .SetDumpingDistance(3.Tiles(), 8.Tiles())
             .SetSizeInMeters(11.0, 8.5, 4.0)

@@ -26,10 +26,6 @@ internal class CustomLargeDieselTruck : IModData {
   
   // 车辆属性
   private const int TRUCK_CAPACITY = 180;
-  /// <summary>
-  /// Besides the diesel amount, this value is also passed as an angle in degrees to the driving
-  /// data, so changing the tank size changes driving behaviour too.
-  /// </summary>
   private const int TANK_CAPACITY = 25;
   /// <summary>
   /// The description divides this by 60 with integer division, so 1380 shows as 23 minutes; a value
@@ -82,7 +78,7 @@ internal class CustomLargeDieselTruck : IModData {
         0.06.Tiles(),
         0.1.Tiles(),
         60.Degrees(),
-        TANK_CAPACITY.Degrees(),
+        25.Degrees(),
         2.5.ToFix32(),
         2.3.Tiles(),
         0.5.Tiles()))
